@@ -3,6 +3,7 @@
 // messages and answer raycasts; the camera casts along +z from the point touched.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -142,9 +143,9 @@ namespace UnityEngine
 
         private static void Tell(Collider to, string message, Collider other)
         {
-            foreach (var script in to.gameObject.components.FindAll(c => c is MonoBehaviour))
+            foreach (var script in to.gameObject.components.OfType<MonoBehaviour>().ToList())
             {
-                if (to.gameObject.activeInHierarchy) PlayerLoop.Send((MonoBehaviour)script, message, other);
+                if (to.gameObject.activeInHierarchy) PlayerLoop.Send(script, message, other);
             }
         }
     }
