@@ -147,12 +147,11 @@ public class Scene
     private static T Make<T>(string name, GameObject parent = null) where T : Component, new() =>
         Make(name, parent).AddComponent<T>();
 
-    private static Collider Box(GameObject owner, Vector3 size, bool isTrigger)
+    private static void Box(GameObject owner, Vector3 size, bool isTrigger)
     {
         var box = owner.AddComponent<Collider>();
         box.size = size;
         box.isTrigger = isTrigger;
-        return box;
     }
 
     private GameObject Canvas(string name, bool active)
