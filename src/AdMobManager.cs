@@ -218,6 +218,7 @@ public class AdMobManager : MonoBehaviour
         if (!rewardBasedVideo.IsLoaded())
         {
             Debug.LogError("Not loaded. Loading video");
+            return;
         }
         if (rewardBasedVideo.IsLoaded())
         {

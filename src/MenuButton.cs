@@ -238,10 +238,11 @@ public class MenuButton : MonoBehaviour
             TutorialCanvas.SetActive(false);
         }
 
-        // The rating prompt replaces the main menu this time, and displayAd = 1 pushes the next
+        // The rating prompt shows over the main menu this time, and displayAd = 1 pushes the next
         // interstitial two calls away.
         if (showRate)
         {
+            MenuCanvas.SetActive(true);
             AdMobManager.admobInstance.displayAd = 1;
             RateURL();
         }

@@ -45,7 +45,7 @@ public class PlayerMovement : MonoBehaviour {
         {
             Touch touch = Input.GetTouch(0);
              // lockTouch allows one hit per press of the first finger and is released only when
-             // that touch ends.
+             // that touch ends or is canceled.
              if (touch.phase == TouchPhase.Began && !lockTouch)
             {
                 touchPos = touch.position;
@@ -76,7 +76,7 @@ public class PlayerMovement : MonoBehaviour {
                     }
                 }
             }
-             else if (touch.phase == TouchPhase.Ended)
+             else if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled)
              {
                  lockTouch = false;
              }

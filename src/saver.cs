@@ -211,6 +211,8 @@ public class saver : MonoBehaviour {
         achievMoney = 0;
         volume = true;
         vibra = true;
+        imgBlockVibra.SetActive(false);
+        SoundMaster.soundInstance.Start();
         Save();
     }
 }

@@ -171,7 +171,7 @@ namespace UnityEngine
         public static int Range(int minInclusive, int maxExclusive) => random.Next(minInclusive, maxExclusive);
     }
 
-    public enum TouchPhase { Began, Ended }
+    public enum TouchPhase { Began, Ended, Canceled }
 
     public struct Touch
     {

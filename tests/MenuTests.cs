@@ -43,8 +43,10 @@ public class MenuTests : GameTest
 
         scene.menu.showRate = true;
         scene.Command("ResetToMenu");
-        Assert.Equal("rateCanvasApp", Shown());
+        Assert.Equal("MenuCanvas rateCanvasApp", Shown());
         Assert.Equal(1, scene.ads.displayAd);
+        scene.Command("RateApp false");
+        Assert.Equal("MenuCanvas", Shown());
     }
 
     [Fact]

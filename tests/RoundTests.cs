@@ -219,6 +219,10 @@ public class RoundTests : GameTest
         RewardBasedVideoAd.Instance.OnAdRewarded += (sender, reward) => watchingDuringVideo = scene.menu.watching;
         FirstPackLanded();
         Die();
+        typeof(RewardBasedVideoAd).GetField("loaded", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(RewardBasedVideoAd.Instance, false);
+        scene.Command("showVideo 0");
+        Assert.False(scene.menu.watching);
+        scene.ads.RequestVideo();
         scene.Command("showVideo 0");
         Assert.True(watchingDuringVideo);
         Assert.False(scene.menu.MorteCanvas.activeSelf || scene.menu.watching || scene.player.died);
