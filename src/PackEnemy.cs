@@ -132,9 +132,9 @@ public class PackEnemy : MonoBehaviour {
             {
                 // Random.Range(1, 3) yields 1 or 2, a coin flip; the other two-way picks below
                 // work the same way.
-                int by = Random.Range(1, 3);
+                int side = Random.Range(1, 3);
                 extras[0].gameObject.SetActive(true);
-                if (by == 1)
+                if (side == 1)
                 {
                     extras[0].transform.localPosition = new Vector3(-1.3f, .97f, .97f);
                     blocks[0].gameObject.SetActive(false);
@@ -153,8 +153,8 @@ public class PackEnemy : MonoBehaviour {
             }
             else if (rng == 11)////left or right extra pack.
             {
-                int cb = Random.Range(1, 3);
-                if (cb == 1)
+                int side = Random.Range(1, 3);
+                if (side == 1)
                 {
                     extras[1].gameObject.SetActive(true);
                     blocks[0].gameObject.SetActive(false);
@@ -173,8 +173,8 @@ public class PackEnemy : MonoBehaviour {
             {
                 // Yields 1 to 4. The last option hides all eight blocks and shows extras 3 and 4
                 // alone.
-                int @do = Random.Range(1, 5);
-                if (@do == 1)
+                int variant = Random.Range(1, 5);
+                if (variant == 1)
                 {
                     blocks[0].gameObject.SetActive(false);
                     blocks[1].gameObject.SetActive(false);
@@ -183,7 +183,7 @@ public class PackEnemy : MonoBehaviour {
                     extras[3].transform.localPosition = new Vector3(-1.3f, .97f, .97f);
                     extras[3].gameObject.SetActive(true);
                 }
-                else if (@do == 2)
+                else if (variant == 2)
                 {
                     blocks[2].gameObject.SetActive(false);
                     blocks[3].gameObject.SetActive(false);
@@ -191,7 +191,7 @@ public class PackEnemy : MonoBehaviour {
                     blocks[7].gameObject.SetActive(false);
                     extras[4].gameObject.SetActive(true);
                 }
-                else if (@do == 3)
+                else if (variant == 3)
                 {
                     blocks[1].gameObject.SetActive(false);
                     blocks[2].gameObject.SetActive(false);
@@ -217,11 +217,11 @@ public class PackEnemy : MonoBehaviour {
             }
             else if (rng == 13)
             {
-                int hp = Random.Range(1, 3);
-                int id = Random.Range(1, 3);
+                int leftRow = Random.Range(1, 3);
+                int rightRow = Random.Range(1, 3);
                 extras[5].gameObject.SetActive(true);
                 extras[6].gameObject.SetActive(true);
-                if (hp == 1)
+                if (leftRow == 1)
                 {
                     // An extra goes at y = 0.97 when the blocks hidden with it are among 0–3, and
                     // at y = 2.92 when they are among 4–7.
@@ -235,7 +235,7 @@ public class PackEnemy : MonoBehaviour {
                     blocks[4].gameObject.SetActive(false);
                     blocks[5].gameObject.SetActive(false);
                 }
-                if (id == 1)
+                if (rightRow == 1)
                 {
                     extras[6].transform.localPosition = new Vector3(3.3f, .97f, .97f);
                     blocks[2].gameObject.SetActive(false);
@@ -250,11 +250,11 @@ public class PackEnemy : MonoBehaviour {
             }
             else if (rng == 14)
             {
-                int um = Random.Range(1, 3);
-                int dois = Random.Range(1, 3);
+                int leftLane = Random.Range(1, 3);
+                int rightLane = Random.Range(1, 3);
                 extras[7].gameObject.SetActive(true);
                 extras[8].gameObject.SetActive(true);
-                if (um == 1)
+                if (leftLane == 1)
                 {
                     extras[7].transform.localPosition = new Vector3(-4f, .97f, .97f);
                     blocks[0].gameObject.SetActive(false);
@@ -266,7 +266,7 @@ public class PackEnemy : MonoBehaviour {
                     blocks[1].gameObject.SetActive(false);
                     blocks[5].gameObject.SetActive(false);
                 }
-                if (dois == 1)
+                if (rightLane == 1)
                 {
                     extras[8].transform.localPosition = new Vector3(1.3f, .97f, .97f);
                     blocks[2].gameObject.SetActive(false);
