@@ -220,10 +220,7 @@ public class AdMobManager : MonoBehaviour
             Debug.LogError("Not loaded. Loading video");
             return;
         }
-        if (rewardBasedVideo.IsLoaded())
-        {
-            Debug.LogWarning("Loaded video");
-        }
+        Debug.LogWarning("Loaded video");
 
         which = num;
 

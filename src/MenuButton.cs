@@ -238,17 +238,14 @@ public class MenuButton : MonoBehaviour
             TutorialCanvas.SetActive(false);
         }
 
+        MenuCanvas.SetActive(true);
+
         // The rating prompt shows over the main menu this time, and displayAd = 1 pushes the next
         // interstitial two calls away.
         if (showRate)
         {
-            MenuCanvas.SetActive(true);
             AdMobManager.admobInstance.displayAd = 1;
             RateURL();
-        }
-        else
-        {
-            MenuCanvas.SetActive(true);
         }
     }
 
